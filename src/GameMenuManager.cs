@@ -4,7 +4,6 @@ using Newtonsoft.Json;
 using script.utils;
 using UnityEngine;
 using UnityEngine.UI;
-using XCharts.Runtime;
 
 [System.Serializable]
 public class GameItemInfo
@@ -304,6 +303,8 @@ public class GameMenuManager : RootPlayer
 
     private void initCrashPlugin()
     {
+        if (CrashLogger.Instance == null)
+            new GameObject("CrashLogger", typeof(CrashLogger));
     }
 
     private void HandleUpdate(Data data)

@@ -214,6 +214,7 @@ public class LGridGameManager : RootPlayer
             {
                 currentPath.Add(cell);                   // 只添加一次，避免重复
             }
+            UpdatePathLine();
 
             // The drag ends when it reaches the end bug, or when it comes back to the start bug
             // from a path that began at the end bug.
@@ -250,6 +251,7 @@ public class LGridGameManager : RootPlayer
                     AudioManager.Instance?.playEffect(AudioManager.FAILED_EFFECT);
                     isTouch = false;
                     currentPath.Clear();
+                    UpdatePathLine();
                 }
             }
         }
@@ -274,6 +276,9 @@ public class LGridGameManager : RootPlayer
 
     void UpdatePathLine()
     {
+        activePathLine.positionCount = currentPath.Count;
+        for (int i = 0; i < currentPath.Count; i++)
+            activePathLine.SetPosition(i, currentPath[i].transform.position);
     }
 
     public void Restart()
@@ -297,6 +302,7 @@ public class LGridGameManager : RootPlayer
     {
         isTouch = false;
         currentPath.Clear();
+        UpdatePathLine();
         foreach (var t in grid)
         {
             t.setBkgVisable(false,true);

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public static class DeviceFingerprint
+{
+    public static string GetDeviceId()
+    {
+        return SystemInfo.deviceUniqueIdentifier;
+    }
+}
