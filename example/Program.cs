@@ -115,6 +115,7 @@ public static class Program
         null => "null",
         SpriteRenderer sr => $"{sr.gameObject.name}(sprite={Value(sr.sprite)}, color={sr.color})",
         Rect r => $"{r.width:0.##}x{r.height:0.##}",
+        Bounds b => $"center {b.center} size {b.size}",
         LineRenderer lr => $"{lr.gameObject.name}(LineRenderer, {lr.positionCount} points)",
         UnityEngine.Object o => o == null ? "null" : o is Component c ? $"{c.gameObject.name}({c.GetType().Name})" : o.name,
         string s => s,

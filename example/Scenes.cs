@@ -279,9 +279,10 @@ public static class Scenes
         Camera();
         var manager = new GameObject("SelectionManager", typeof(SelectionManager)).GetComponent<SelectionManager>();
         manager.candidates = new List<GameObject>();
+        string[] sprites = { "fruit/fruit_type_0", "game/circle_bug_red", "game/ball" };
         for (int i = 0; i < 3; i++)
         {
-            var c = SpriteObject("candidate_" + i, "fruit/fruit_type_" + i, new Vector3(-4 + 4 * i, 0, 0));
+            var c = SpriteObject("candidate_" + i, sprites[i], new Vector3(-4 + 4 * i, 0, 0));
             c.transform.localScale = Vector3.one * (1 + i);
             manager.candidates.Add(c);
         }

@@ -109,8 +109,8 @@ public class PathTests
         Assert.Equal("candidate_0", ring.transform.parent.gameObject.name);
         Play.Do("key Space");
         Assert.Equal("candidate_1", ring.transform.parent.gameObject.name);
-        // sprite 100 px at scale 2: extents 1, divided by the scale 2, plus 15% and half the 0.8 line
-        Assert.Equal(0.5f * 1.15f + 0.4f, circle.radius, 4);
+        // sprite 60 px at scale 2: extents 0.6, divided by the scale 2, plus 15% and half the 0.8 line
+        Assert.Equal(0.3f * 1.15f + 0.4f, circle.radius, 4);
         var line = ring.GetComponent<LineRenderer>();
         Assert.True(line.loop);
         Assert.Equal(circle.radius, line.GetPosition(0).x, 4);

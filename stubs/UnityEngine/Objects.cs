@@ -128,6 +128,7 @@ namespace UnityEngine
         static object Remap(object v, Dictionary<Object, Object> map)
         {
             if (v is Object o) return o is not null && map.TryGetValue(o, out var m) ? m : v;
+            if (v is Events.UnityEvent) return Activator.CreateInstance(v.GetType()); // runtime listeners are not copied
             if (v is Array a)
             {
                 var n = (Array)a.Clone();
