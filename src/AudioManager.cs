@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// 常驻的音频管理：循环背景音乐和一次性音效
 /// </summary>
-public class AudioManager : MonoBehaviour
+public class AudioManager : KeptSingleton<AudioManager>
 {
     public const string MAIN_BKG = "audio/main_bkg";
     public const string CIRCLE_BKG = "audio/circle_bkg";
@@ -15,23 +15,13 @@ public class AudioManager : MonoBehaviour
     public const string FAILED_EFFECT = "audio/failed";
     public const string BALL_EFFECT = "audio/ball";
 
-    public static AudioManager Instance { get; private set; }
-
     public AudioSource musicSource;
     public AudioSource effectSource;
 
-    private void Awake()
+    protected override void Awake()
     {
-        if (Instance == null)
-        {
-            Instance = this;
-            DontDestroyOnLoad(gameObject);
-        }
-        else
-        {
-            Destroy(gameObject);
-            return;
-        }
+        base.Awake();
+        if (Instance != this) return;
         musicSource = gameObject.AddComponent<AudioSource>();
         effectSource = gameObject.AddComponent<AudioSource>();
     }

@@ -5,24 +5,9 @@ using UnityEngine;
 /// <summary>
 /// 常驻的日志记录：每条带日期写入 persistentDataPath 下的 crash.log
 /// </summary>
-public class CrashLogger : MonoBehaviour
+public class CrashLogger : KeptSingleton<CrashLogger>
 {
-    public static CrashLogger Instance { get; private set; }
-
     public string LogPath => Path.Combine(Application.persistentDataPath, "crash.log");
-
-    private void Awake()
-    {
-        if (Instance == null)
-        {
-            Instance = this;
-            DontDestroyOnLoad(gameObject);
-        }
-        else
-        {
-            Destroy(gameObject);
-        }
-    }
 
     public void LogCustom(string tag, string text)
     {

@@ -22,24 +22,9 @@ public class GameData
 /// <summary>
 /// 常驻的存档管理，存档是 persistentDataPath 下的 JSON 文件
 /// </summary>
-public class DataManager : MonoBehaviour
+public class DataManager : KeptSingleton<DataManager>
 {
-    public static DataManager Instance { get; private set; }
-
     private string SavePath => Path.Combine(Application.persistentDataPath, "game_data.json");
-
-    private void Awake()
-    {
-        if (Instance == null)
-        {
-            Instance = this;
-            DontDestroyOnLoad(gameObject);
-        }
-        else
-        {
-            Destroy(gameObject);
-        }
-    }
 
     public GameData LoadGame()
     {
