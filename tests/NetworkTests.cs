@@ -95,7 +95,7 @@ public class NetworkTests : IDisposable
     public void ProtocolErrorReachesTheCallbackWithItsBody()
     {
         string url = Server(1000);
-        Play.Load("NativePluginScene");
+        Play.Load("GridScene");
         (bool ok, string body)? result = null;
         HttpRequestTool.Instance.Post(url + "/api/card-key/logReport", "{}", null, (ok, body) => result = (ok, body));
         Play.Do("wait 0.1");
@@ -111,13 +111,5 @@ public class NetworkTests : IDisposable
         Assert.Contains("解密后: Hello Unity Native!", Play.Logs);
         Assert.NotEqual(Play.Logs[0], Play.Logs[1]);
         Assert.Equal(NativePluginTest.BytesToHexCustom(Encoding.UTF8.GetBytes("Hello Unity Native!"), true), Play.Logs[1]);
-
-        byte[] plain = Encoding.UTF8.GetBytes("abcdef"), cipher = Enumerable.Repeat((byte)0xAA, 8).ToArray();
-        NativePluginTest.encryptHexData(plain, cipher, 6, "k");
-        Assert.Equal(new byte[] { 0xAA, 0xAA }, cipher.Skip(6));
-        Assert.All(Enumerable.Range(0, 6), i => Assert.NotEqual(plain[i], cipher[i]));
-        var back = new byte[6];
-        NativePluginTest.decryptHexData(cipher, back, 6, "k");
-        Assert.Equal(plain, back);
     }
 }

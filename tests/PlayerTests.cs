@@ -21,7 +21,7 @@ public class PlayerTests
     }
 
     [Fact]
-    public void TouchAndSpaceReachTheBallGameWhoseUpdateHidesTheBase()
+    public void TouchReachesTheBallGameWhoseUpdateHidesTheBase()
     {
         Play.Load("BallScene");
         Application.isMobilePlatform = true;

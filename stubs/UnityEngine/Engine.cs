@@ -21,7 +21,7 @@ namespace UnityEngine
         internal static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
         internal static int suspend;
         static string pendingScene;
-        public static int frameCount { get; private set; }
+        static int frameCount;
         public static string activeScene { get; private set; }
         public static bool quitRequested { get; internal set; }
 
@@ -36,7 +36,6 @@ namespace UnityEngine
 
         // ---- what the host calls ----
         public static void RegisterScene(string name, Action build) => scenes[name] = build;
-        public static bool HasScene(string name) => scenes.ContainsKey(name);
 
         /// <summary>An inactive asset tree: never awake itself, it is what Instantiate copies.</summary>
         public static GameObject Prefab(string name, params Type[] types)
@@ -109,7 +108,7 @@ namespace UnityEngine
         /// <summary>The pointer entering an object: IPointerEnterHandler.</summary>
         public static void Enter(GameObject go)
         {
-            var data = new PointerEventData { pointerEnter = go };
+            var data = new PointerEventData();
             foreach (var h in go.GetComponents<IPointerEnterHandler>().ToList()) h.OnPointerEnter(data);
         }
 

@@ -11,7 +11,6 @@ namespace UnityEngine
     public class WWWForm
     {
         internal readonly List<(string field, byte[] data, string file, string mime)> parts = new List<(string, byte[], string, string)>();
-        public void AddField(string fieldName, string value) => parts.Add((fieldName, System.Text.Encoding.UTF8.GetBytes(value), null, null));
         public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null) =>
             parts.Add((fieldName, contents, fileName ?? "file.dat", mimeType ?? "application/octet-stream"));
     }
@@ -38,10 +37,7 @@ namespace UnityEngine.Networking
         public UploadHandlerRaw(byte[] data) { this.data = data; }
     }
 
-    public class UnityWebRequestAsyncOperation : AsyncOperation
-    {
-        public UnityWebRequest webRequest { get; internal set; }
-    }
+    public class UnityWebRequestAsyncOperation : AsyncOperation { }
 
     public class UnityWebRequest : IDisposable
     {
@@ -57,7 +53,6 @@ namespace UnityEngine.Networking
         public UploadHandler uploadHandler { get; set; }
         public Result result { get; private set; } = Result.InProgress;
         public string error { get; private set; }
-        public long responseCode { get; private set; }
 
         public UnityWebRequest(string url, string method) { this.url = url; this.method = method; }
 
@@ -75,8 +70,8 @@ namespace UnityEngine.Networking
                 foreach (var p in form.parts)
                 {
                     var part = new ByteArrayContent(p.data);
-                    if (p.file == null) multi.Add(part, p.field);
-                    else { part.Headers.ContentType = MediaTypeHeaderValue.Parse(p.mime); multi.Add(part, p.field, p.file); }
+                    part.Headers.ContentType = MediaTypeHeaderValue.Parse(p.mime);
+                    multi.Add(part, p.field, p.file);
                 }
                 msg.Content = multi;
             }
@@ -96,14 +91,13 @@ namespace UnityEngine.Networking
             try
             {
                 using var resp = client.Send(msg);
-                responseCode = (long)resp.StatusCode;
-                byte[] body = resp.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
+                                byte[] body = resp.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
                 if (downloadHandler != null) downloadHandler.data = body;
                 if (resp.IsSuccessStatusCode) result = Result.Success;
                 else
                 {
                     result = Result.ProtocolError;
-                    error = $"HTTP/1.1 {responseCode} {resp.ReasonPhrase}";
+                    error = $"HTTP/1.1 {(int)resp.StatusCode} {resp.ReasonPhrase}";
                 }
             }
             catch (Exception e) when (e is HttpRequestException || e is TaskCanceledException || e is InvalidOperationException)
@@ -111,7 +105,7 @@ namespace UnityEngine.Networking
                 result = Result.ConnectionError;
                 error = "Cannot connect to destination host";
             }
-            return new UnityWebRequestAsyncOperation { webRequest = this, isDone = true };
+            return new UnityWebRequestAsyncOperation { isDone = true };
         }
 
         public void Dispose() { }

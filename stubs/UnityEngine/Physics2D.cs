@@ -15,7 +15,6 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float gravityScale = 1f;
     }
 
     public abstract class Collider2D : Behaviour

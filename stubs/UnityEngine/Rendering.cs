@@ -76,19 +76,16 @@ namespace UnityEngine
     {
         public bool isPlaying { get; private set; }
         public void Play() => isPlaying = true;
-        public void Stop() => isPlaying = false;
     }
 
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
         public bool loop;
-        public float volume = 1f;
         public bool isPlaying { get; private set; }
         /// <summary>The clip of the last one-shot effect.</summary>
         public AudioClip lastOneShot { get; private set; }
         public void Play() => isPlaying = clip != null;
-        public void Stop() => isPlaying = false;
         public void PlayOneShot(AudioClip c) => lastOneShot = c;
     }
 

@@ -155,12 +155,8 @@ namespace UnityEngine
 
         public static void SetInt(string key, int value) { Values[key] = value; Save(); }
         public static void SetFloat(string key, float value) { Values[key] = value; Save(); }
-        public static void SetString(string key, string value) { Values[key] = value; Save(); }
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) ? Convert.ToInt32(v) : defaultValue;
         public static float GetFloat(string key, float defaultValue = 0f) => Values.TryGetValue(key, out var v) ? Convert.ToSingle(v) : defaultValue;
-        public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) ? v.ToString() : defaultValue;
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteAll() { Values.Clear(); Save(); }
         public static void Save() => File.WriteAllText(FilePath, JsonConvert.SerializeObject(Values));
     }
 

@@ -10,8 +10,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
-        public void RemoveAllListeners() => listeners.Clear();
         public void Invoke()
         {
             foreach (var l in listeners.ToArray()) l();
@@ -27,8 +25,7 @@ namespace UnityEngine.EventSystems
 
     public class PointerEventData
     {
-        public GameObject pointerPress, pointerEnter;
-        public Vector2 position;
+        public GameObject pointerPress;
     }
 }
 
@@ -55,7 +52,7 @@ namespace UnityEngine.UI
     {
         public RectTransform content, viewport;
         public bool horizontal = true, vertical = true;
-        public float horizontalNormalizedPosition, verticalNormalizedPosition;
+        public float verticalNormalizedPosition;
     }
 
     public static class LayoutRebuilder
@@ -75,6 +72,5 @@ namespace TMPro
     public class TextMeshProUGUI : UnityEngine.UI.Graphic
     {
         public string text = "";
-        public float fontSize = 36;
     }
 }
