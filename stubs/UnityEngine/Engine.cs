@@ -115,9 +115,7 @@ namespace UnityEngine
         /// <summary>Every active object, depth first, for the host's list and find.</summary>
         public static IEnumerable<GameObject> ActiveObjects()
         {
-            IEnumerable<GameObject> Walk(GameObject g) =>
-                g.activeInHierarchy ? new[] { g }.Concat(g.transform.children.ToList().SelectMany(t => Walk(t.gameObject))) : Enumerable.Empty<GameObject>();
-            return roots.ToList().SelectMany(Walk);
+            return roots.ToList().Where(g => g.activeInHierarchy).SelectMany(g => g.Tree(false));
         }
 
         /// <summary>Destroys every object, kept ones too, and forgets time and input (tests).</summary>
@@ -183,12 +181,9 @@ namespace UnityEngine
         {
             bool now = go.activeInHierarchy;
             if (was == now) return;
-            foreach (var c in Subtree(go).SelectMany(g => g.components.ToList()).Where(c => !(c is Transform)).ToList())
+            foreach (var c in go.Tree(false).SelectMany(g => g.components.ToList()).Where(c => !(c is Transform)).ToList())
                 if (now) Wake(c); else Sleep(c);
         }
-
-        static IEnumerable<GameObject> Subtree(GameObject go) =>
-            new[] { go }.Concat(go.transform.children.ToList().Where(t => t.gameObject.activeSelf).SelectMany(t => Subtree(t.gameObject)));
 
         internal static void DestroyComponent(Component c)
         {

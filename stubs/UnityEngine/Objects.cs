@@ -77,10 +77,7 @@ namespace UnityEngine
 
         public static T FindObjectOfType<T>() where T : Object
         {
-            foreach (var root in Engine.roots.ToList())
-                foreach (var c in root.GetComponentsInChildren<Component>())
-                    if (c is T t) return t;
-            return null;
+            return Engine.ActiveObjects().SelectMany(g => g.GetComponents<T>()).FirstOrDefault();
         }
     }
 
@@ -168,7 +165,7 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public bool activeSelf => active;
         public bool activeInHierarchy =>
-            !destroyed && active && (transform.parent == null ? !isAsset && Engine.roots.Contains(this) : transform.parent.gameObject.activeInHierarchy);
+            !destroyed && active && (transform.parent == null ? !isAsset : transform.parent.gameObject.activeInHierarchy);
 
         public bool CompareTag(string t) => tag == t;
 
@@ -207,18 +204,12 @@ namespace UnityEngine
         public Component GetComponent(Type t) => components.FirstOrDefault(c => t.IsInstanceOfType(c) && !c.destroyed);
         public T[] GetComponents<T>() => components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
         public T GetComponentInChildren<T>(bool includeInactive = false) => GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            var list = new List<T>();
-            Collect(this, includeInactive, list);
-            return list.ToArray();
-        }
-        static void Collect<T>(GameObject go, bool inactive, List<T> list)
-        {
-            if (!inactive && !go.activeInHierarchy) return;
-            list.AddRange(go.GetComponents<T>());
-            foreach (var ch in go.transform.children.ToList()) Collect(ch.gameObject, inactive, list);
-        }
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) =>
+            includeInactive || activeInHierarchy ? Tree(includeInactive).SelectMany(g => g.GetComponents<T>()).ToArray() : new T[0];
+
+        /// <summary>This object and its descendants, skipping inactive children unless asked for.</summary>
+        internal IEnumerable<GameObject> Tree(bool includeInactive) =>
+            new[] { this }.Concat(transform.children.ToList().Where(t => includeInactive || t.gameObject.active).SelectMany(t => t.gameObject.Tree(includeInactive)));
 
         public void SetActive(bool value)
         {

@@ -55,7 +55,8 @@ namespace UnityEngine
 
         internal static void Step(float dt)
         {
-            foreach (var b in Engine.behaviours.OfType<Rigidbody2D>().Where(b => !b.destroyed && b.gameObject.activeInHierarchy).ToList()) b.transform.position += (Vector3)(b.velocity * dt);
+            foreach (var b in Engine.behaviours.OfType<Rigidbody2D>().Where(b => !b.destroyed && b.gameObject.activeInHierarchy).ToList())
+                b.transform.position += (Vector3)(b.velocity * dt);
             var all = Engine.behaviours.OfType<Collider2D>().Where(c => !c.destroyed && c.isActiveAndEnabled).ToList();
             var moving = all.Select(c => c.GetComponent<Rigidbody2D>() != null).ToArray();
             var now = new HashSet<(Collider2D, Collider2D)>();
