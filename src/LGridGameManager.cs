@@ -220,7 +220,7 @@ public class LGridGameManager : RootPlayer
             // from a path that began at the end bug.
             if ((cell == endMonster && 
                  currentPath[currentPath.Count -1] == endMonster)||
-                (cell == startMonster && currentPath.Count >1)
+                (cell == startMonster && currentPath[0] == endMonster)
                 )
             {
                 bool success =  LPathValidator.IsStraightOrOneTurn(currentPath);

@@ -3,29 +3,35 @@ using Xunit;
 
 public class FusionTests
 {
-    // The arrow for each symbol index, as each player maps them.
+    // The symbol shown for each index, and the arrow for it, as each player maps them.
     [Theory]
-    [InlineData("FruitScene", "LeftArrow RightArrow UpArrow DownArrow")]
-    [InlineData("TrafficScene", "LeftArrow RightArrow DownArrow UpArrow")]
-    [InlineData("WordScene", "LeftArrow RightArrow UpArrow DownArrow")]
-    public void ArrowOfEitherSymbolScoresAndAWrongOneFails(string scene, string keys)
+    [InlineData("FruitScene", "fruit_type_0 fruit_type_1 fruit_type_2 fruit_type_3", "LeftArrow RightArrow UpArrow DownArrow")]
+    [InlineData("TrafficScene", "traffic_item_0 traffic_item_1 traffic_item_2 traffic_item_3", "LeftArrow RightArrow DownArrow UpArrow")]
+    [InlineData("WordScene", "word_0 word_c word_d word_q", "LeftArrow RightArrow UpArrow DownArrow")]
+    public void ArrowOfEitherSymbolScoresAndAWrongOneFails(string scene, string symbols, string keys)
     {
         Play.Load(scene, viaMenu: true);
         Play.Do("wait 0.1");
         var player = Play.Find<RootPlayer>();
-        var targets = player.GetComponentsInChildren<RongHeItem>().Where(i => i.topLayer.sprite != i.bottomLayer.sprite).ToList();
-        Assert.Single(targets);
-        int top = Play.Field<int>(player, "topIndex"), bottom = Play.Field<int>(player, "bottomIndex");
-        string[] key = keys.Split(' ');
-
-        Play.Do("key " + key[Enumerable.Range(0, 4).First(i => i != top && i != bottom)]);
-        Assert.Equal(0, player.bo);
-        Assert.Equal("failed", AudioManager.Instance.effectSource.lastOneShot.name);
-
-        Play.Do("key " + key[bottom]);
-        Assert.Equal(1, player.bo);
-        Assert.Equal("1", player.mScoreText.text);
-        Assert.Single(player.GetComponentsInChildren<RongHeItem>(), i => i.topLayer.sprite != i.bottomLayer.sprite);
+        var arrow = symbols.Split(' ').Zip(keys.Split(' ')).ToDictionary(p => p.First, p => p.Second);
+        var scored = new HashSet<string>();
+        for (int round = 1; scored.Count < 4 && round < 200; round++)
+        {
+            var target = Assert.Single(player.GetComponentsInChildren<RongHeItem>(), i => i.topLayer.sprite != i.bottomLayer.sprite);
+            var right = new[] { arrow[target.topLayer.sprite.name], arrow[target.bottomLayer.sprite.name] };
+            foreach (var wrong in arrow.Values.Except(right))
+            {
+                Play.Do("key " + wrong);
+                Assert.Equal(round - 1, player.bo);
+                Assert.Equal("failed", AudioManager.Instance.effectSource.lastOneShot.name);
+            }
+            var key = right.FirstOrDefault(k => !scored.Contains(k)) ?? right[0];
+            Play.Do("key " + key);
+            Assert.Equal(round, player.bo);
+            Assert.Equal(round.ToString(), player.mScoreText.text);
+            scored.Add(key);
+        }
+        Assert.Equal(4, scored.Count);
     }
 
     [Fact]

@@ -48,10 +48,13 @@ public class PathTests
 
     static void Enter(LCell cell) => Engine.Enter(cell.gameObject);
 
-    [Fact]
-    public void OneTurnPathScoresWithTheLineFollowingIt()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void OneTurnPathScoresWithTheLineFollowingIt(bool fromEndBug)
     {
         var (game, grid, start, end) = Board();
+        if (fromEndBug) (start, end) = (end, start);
         var line = Play.Field<LineRenderer>(game, "activePathLine");
         Play.Do("click " + start.name);
         Assert.Equal(1, line.positionCount);
@@ -88,6 +91,25 @@ public class PathTests
     }
 
     [Fact]
+    public void NoPathFromAPlainCellAndNoScoreBackAtItsOwnStart()
+    {
+        var (game, grid, start, end) = Board();
+        var line = Play.Field<LineRenderer>(game, "activePathLine");
+        var next = grid[start.row + Math.Sign(end.row - start.row), start.col];
+        Play.Do("click " + next.name);
+        Enter(start);
+        Assert.Equal(0, line.positionCount);
+
+        Play.Do("click " + start.name);
+        Enter(next);
+        Enter(start);
+        Play.Do("wait 0.6");
+        Assert.Equal(0, game.bo);
+        Assert.Equal(2, line.positionCount);
+        Assert.Same(start, Play.Field<LCell>(game, "startMonster"));
+    }
+
+    [Fact]
     public void GridCellClickTogglesGreen()
     {
         Play.Load("GridScene");
@@ -115,5 +137,9 @@ public class PathTests
         Assert.True(line.loop);
         Assert.Equal(circle.radius, line.GetPosition(0).x, 4);
         Assert.Equal(ring.transform.parent.position, ring.transform.position);
+        Play.Do("key Space");
+        Assert.Equal("candidate_2", ring.transform.parent.gameObject.name);
+        Play.Do("key Space");
+        Assert.Equal("candidate_0", ring.transform.parent.gameObject.name);
     }
 }
