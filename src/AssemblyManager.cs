@@ -22,6 +22,7 @@ public class AssemblyManager : RootPlayer
     private float rightMoveSpeed = 0.05f;
     private bool movingLeft = true;
     private bool movingRight = true;
+    private bool bugScored = false;  // the current showing has scored
 
 
     private int mTimeCount;
@@ -54,6 +55,7 @@ public class AssemblyManager : RootPlayer
         if (bugObject.activeSelf)
         {
             bugObject.SetActive(false);
+            bugScored = true;
             mScoreCount++;
             AudioManager.Instance?.playEffect(AudioManager.COIN_EFFECT);
             if (mScoreText != null) { 
@@ -195,16 +197,18 @@ public class AssemblyManager : RootPlayer
                         spriteRenderer.sprite = Resources.Load<Sprite>("game/circle_bug_red");
                     }
                 }
-                bugObject.SetActive(true);
+                bugObject.SetActive(!bugScored);
             }
             else
             {
                 bugObject.SetActive(false);
+                bugScored = false;
             }
         }
         else
         {
             bugObject.SetActive(false);
+            bugScored = false;
         }
     }
 

@@ -263,8 +263,9 @@ public class FruitPlayer : RootPlayer
         }
         return points;
     }
-    void OnDestroy()
+    public override void OnDestroy()
     {
+        base.OnDestroy();
         CancelInvoke();
     }
 

@@ -249,7 +249,7 @@ public class GameMenuManager : RootPlayer
         while (elapsed < duration)
         {
             elapsed += Time.unscaledDeltaTime;
-            float x = start + distance * elapsed / duration;
+            float x = start + distance * Mathf.Clamp01(elapsed / duration);
             // x is capped at the target page offset. This stops overshoot on moves to a higher
             // tab, where x decreases.
             if (x <= -screenWidth * tabIndex)

@@ -459,7 +459,7 @@ public class DrawLineBetweenPoints : JingXiPlayer
 
             if (f >= 1f)
             {
-                transform.position = top[pointIndex];
+                playGameObject.transform.position = top[pointIndex];
                 runUp = false;
                 elapsed = 0;
             }
@@ -485,7 +485,7 @@ public class DrawLineBetweenPoints : JingXiPlayer
 
             if (f >= 1f)
             {
-                transform.position = top[pointIndex];
+                playGameObject.transform.position = reverseMovement ? bottom[pointIndex] : bottom[pointIndex + 1];
                 runUp = true;
                 elapsed = 0;
                 if (reverseMovement)

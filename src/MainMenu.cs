@@ -190,8 +190,8 @@ public class MainMenu : RootPlayer
     {
         // Wait one frame so the layout is built before the scroll position is applied.
         yield return null;// 等UI处理好
-        // With no saved value the default is 0, which is the bottom of a ScrollRect.
-        float savedPos = PlayerPrefs.GetFloat(key, 0f);
+        // With no saved value the default is 1, which is the top of a ScrollRect.
+        float savedPos = PlayerPrefs.GetFloat(key, 1f);
         scrollRect.verticalNormalizedPosition = savedPos;
     }
 

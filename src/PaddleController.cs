@@ -18,14 +18,14 @@ public class PaddleController : MonoBehaviour
     {
         paddleName = name;
         spriteRenderer = GetComponent<SpriteRenderer>();
-        CalculateScreenBounds();
-        // On mobile the paddle is wider and faster. The bounds were computed before this scale
+        // On mobile the paddle is wider and faster. The bounds are computed after this scale
         // change.
         if (PGameManager.Instance.isMobile)
         {
             transform.localScale = new Vector3(5, transform.localScale.y, 1);
             moveSpeed = 15;
         }
+        CalculateScreenBounds();
     }
 
     void Update()
@@ -55,9 +55,9 @@ public class PaddleController : MonoBehaviour
             // reaching it clears the target again.
             if (!PGameManager.Instance.IsUnset(touchPos)&& startMoving)
             {
-                // The target x is the touch point converted to world space plus one frame of
-                // movement, then clamped to the screen bounds.
-                var newX = Camera.main.ScreenToWorldPoint(touchPos).x + moveSpeed * Time.deltaTime;
+                // The target x is the touch point converted to world space, then clamped to the
+                // screen bounds.
+                var newX = Camera.main.ScreenToWorldPoint(touchPos).x;
                 newX = Mathf.Clamp(newX, minX, maxX);
                 // 计算新坐标（保持Y轴不变）
                 Vector2 newPosition = new Vector2(newX, transform.position.y);

@@ -235,8 +235,9 @@ public class TrafficPlayer : RootPlayer
         itemObj.initData(imageName, imageName);
     }
 
-    void OnDestroy()
+    public override void OnDestroy()
     {
+        base.OnDestroy();
     }
 
     void updateScore()

@@ -261,8 +261,9 @@ public class WordPlayer : RootPlayer
         return points;
     }
 
-    void OnDestroy()
+    public override void OnDestroy()
     {
+        base.OnDestroy();
         CancelInvoke();
     }
     

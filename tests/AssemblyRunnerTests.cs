@@ -16,6 +16,13 @@ public class AssemblyRunnerTests
         Assert.Equal("1", game.mScoreText.text);
         Assert.False(game.bugObject.activeSelf);
         Assert.StartsWith("circle_bug_", game.bugObject.GetComponent<SpriteRenderer>().sprite.name);
+        Play.Do("wait 0.2"); // still in range: a showing scores once
+        Play.Do("key Space");
+        Assert.Equal("1", game.mScoreText.text);
+
+        Assert.True(Play.Until(() => game.bugObject.activeSelf, 125)); // the next showing
+        Play.Do("key Space");
+        Assert.Equal("2", game.mScoreText.text);
     }
 
     [Fact]

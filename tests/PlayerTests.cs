@@ -29,10 +29,12 @@ public class PlayerTests
         var game = PGameManager.Instance;
         var paddle = game.topPaddle.GetComponent<PaddleController>(); // no ball yet: the top paddle has the keys
 
-        Play.Do("tap 1500 540");
-        Assert.Equal(new Vector2(1500, 540), game.touchPos);
+        Play.Do("tap 1900 540");
+        Assert.Equal(new Vector2(1900, 540), game.touchPos);
         Play.Do("wait 1");
-        Assert.True(paddle.transform.position.x > 5f);
+        Assert.True(paddle.transform.position.x > 3f);
+        var bounds = paddle.GetComponent<SpriteRenderer>().bounds;
+        Assert.InRange(bounds.center.x + bounds.size.x / 2, 8.8f, 8.9f); // the widened paddle stays on screen
         Assert.True(game.IsUnset(paddle.touchPos)); // reached: the touch is cleared
     }
 }
