@@ -250,8 +250,8 @@ public class GameMenuManager : RootPlayer
         {
             elapsed += Time.unscaledDeltaTime;
             float x = start + distance * Mathf.Clamp01(elapsed / duration);
-            // x is capped at the target page offset. This stops overshoot on moves to a higher
-            // tab, where x decreases.
+            // The clamped fraction keeps x within the move; the cap also snaps it to the exact
+            // page offset on moves to a higher tab, where x decreases.
             if (x <= -screenWidth * tabIndex)
             {
                 x = -screenWidth * tabIndex;

@@ -19,11 +19,6 @@ public class MenuTests
         Play.Do("wait 1");
         Assert.Equal(X("tab2"), X("indicator"));
         Assert.Equal(-3840f, X("Content"));
-        Play.Do("click tab0");
-        for (int i = 0; i < 3; i++) Engine.Step(0.2f); // slow frames: no overshoot
-        Assert.Equal(0f, X("Content"));
-        Play.Do("click tab2");
-        Play.Do("wait 1");
 
         Play.Do("click GameIcon(Clone) 7");
         Assert.Equal("BallScene", Engine.activeScene);
@@ -34,6 +29,10 @@ public class MenuTests
         Play.Do("wait 1");
         Assert.Equal("GameMenu", Engine.activeScene);
         Assert.Equal(-3840f, X("Content"));
+
+        Play.Do("click tab0");
+        for (int i = 0; i < 3; i++) Engine.Step(0.2f); // slow frames: no overshoot
+        Assert.Equal(0f, X("Content"));
     }
 
     static void SavePlayTime(string folder, int seconds) =>
