@@ -383,8 +383,8 @@ public class FruitPlayer : RootPlayer
 
     public override void updateScore()
     {
-        // bo is incremented before base.updateScore runs.
-        bo += 1;
+        // score is incremented before base.updateScore runs.
+        score += 1;
         base.updateScore();
         playSuccessAudio(true);
     }

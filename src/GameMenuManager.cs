@@ -90,7 +90,7 @@ public class GameMenuManager : RootPlayer
         // This is the page width for every tab scroll. Page i sits at x = -screenWidth * i, so a
         // 1920 wide viewport puts tab 2 at -3840.
         screenWidth = viewport.rect.width;
-        SetTripleWidth(rootData.game.Count);
+        SetPageCountWidth(rootData.game.Count);
         CursorIdleManager.Instance?.ShowCursorExternally();
     }
 
@@ -171,7 +171,7 @@ public class GameMenuManager : RootPlayer
     /// <summary>
     /// 设置 Content 支持 count 页横向滑动（总宽度 = count * viewport 宽度）
     /// </summary>
-    public void SetTripleWidth(int count)
+    public void SetPageCountWidth(int count)
     {
         RectTransform viewport = scrollRect.viewport;
         float totalWidth = viewport.rect.width * count;
@@ -205,8 +205,8 @@ public class GameMenuManager : RootPlayer
             // The panel is created under the serialized content field and then reparented to
             // scrollRect.content with worldPositionStays false. The final parent is the ScrollRect
             // content.
-            var panelPrefab = Instantiate(itemPrefab, this.content);
-            var panel = panelPrefab.GetComponent<RectTransform>();
+            var panelObject = Instantiate(itemPrefab, this.content);
+            var panel = panelObject.GetComponent<RectTransform>();
             panel.GetComponent<Image>();
             panel.SetParent(content, false);
             panel.localScale = Vector3.one;
@@ -215,7 +215,7 @@ public class GameMenuManager : RootPlayer
             panel.pivot = Vector2.up;
             panel.sizeDelta = new Vector2(viewportWidth, viewportHeight);
             panel.anchoredPosition = new Vector2(i * viewportWidth, 0f);
-            var panelMngr = panelPrefab.GetComponent<MenuPanelItemManager>();
+            var panelMngr = panelObject.GetComponent<MenuPanelItemManager>();
             if (panelMngr != null)
             {
                 // The panel's Start runs later and reads gameList there, so it must be assigned
@@ -230,14 +230,14 @@ public class GameMenuManager : RootPlayer
     /// <summary>
     /// Any running scroll is stopped first, so only one coroutine ever moves the content.
     /// </summary>
-    public void ScrollTo(Vector2 targetNormalizedPos, float duration = 0.5f)
+    public void ScrollTo(Vector2 targetPos, float duration = 0.5f)
     {
         if (scrollCoroutine != null)
         {
             StopCoroutine(scrollCoroutine);
         }
 
-        scrollCoroutine = StartCoroutine(SmoothScrollCoroutine(targetNormalizedPos, duration));
+        scrollCoroutine = StartCoroutine(SmoothScrollCoroutine(targetPos, duration));
     }
 
     private IEnumerator SmoothScrollCoroutine(Vector2 target, float duration)

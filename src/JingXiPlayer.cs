@@ -73,7 +73,7 @@ public abstract class JingXiPlayer : RootPlayer
             // cycle ends early and LoopShowHide waits for the next one.
             canceled = true;
             monsterShow = false;
-            this.bo++;
+            this.score++;
             updateScore();
         }
     }
@@ -167,21 +167,21 @@ public abstract class JingXiPlayer : RootPlayer
     {
         // Type 1 uses the same colour as the right button and any other type uses the left
         // button's colour, so the runner matches the button pressed.
-        var mGameObject = GetTargetSpriteRenderer();
-        if (mGameObject!=null)
+        var targetRenderer = GetTargetSpriteRenderer();
+        if (targetRenderer!=null)
         {
             if(type == 1)
             {
                 var c = new Color();
                 ColorUtility.TryParseHtmlString("#ff0053", out c);
-                mGameObject.color = c;
+                targetRenderer.color = c;
                 Debug.Log("------------1");
             }
             else
             {
                 var c = new Color();
                 ColorUtility.TryParseHtmlString("#2c00ff", out c);
-                mGameObject.color = c;
+                targetRenderer.color = c;
                 Debug.Log("------------2");
             }
         }

@@ -44,9 +44,9 @@ public class LCell : MonoBehaviour, IPointerClickHandler,IPointerEnterHandler
     /// Holds a reference to the shared bug object rather than a new instance; the manager moves
     /// that object onto this cell.
     /// </summary>
-    public void SetMonster(GameObject itemPrefab,bool isStart)
+    public void SetMonster(GameObject bugObject,bool isStart)
     {
-        monsterVisual = itemPrefab;
+        monsterVisual = bugObject;
         HasMonster = true;
         monsterVisual.name = isStart ? "start" : "end";
         gameObject.name = isStart? $"Cell_Start_{row}_{col}": $"Cell_End_{row}_{col}";

@@ -235,7 +235,7 @@ public class LGridGameManager : RootPlayer
                     // The score and the new board come after a 0.5 s delay; isTouch is already
                     // false, so no new path can start from the pointer during the wait.
                     StartCoroutine(DoAfterDelay(0.5f, () => {
-                        bo += 1;
+                        score += 1;
                         AudioManager.Instance?.playEffect(AudioManager.COIN_EFFECT);
                         updateScore();
                         reset();

@@ -16,7 +16,7 @@ public class PGameManager : RootPlayer
     private float minX;
     private float maxX;
     public GameObject topPaddle, bottomPaddle;
-    public bool speedVelocity;
+    public bool ballMovingDown;
 
     public float moveSpeed = 5f;
     public KeyCode leftKey = KeyCode.LeftArrow;
@@ -77,11 +77,11 @@ public class PGameManager : RootPlayer
             // gives control to the bottom paddle.
             if (_currentPBall.GetVelocity().y > 0)
             {
-                speedVelocity = false;
+                ballMovingDown = false;
             }
             else
             {
-                speedVelocity = true;
+                ballMovingDown = true;
             }
         }
     }
@@ -117,14 +117,14 @@ public class PGameManager : RootPlayer
         }
     }
 
-    public bool SpeedVelocity
+    public bool BallMovingDown
     {
-        get { return speedVelocity; }
+        get { return ballMovingDown; }
     }
 
     public void addScore()
     {
-        this.bo++;
+        this.score++;
         updateScore();
     }
 
@@ -141,22 +141,22 @@ public class PGameManager : RootPlayer
 
     public override void actionFire()
     {
-        PaddleController m = null;
+        PaddleController paddle = null;
         // A touch is routed to the paddle the ball is heading toward, using the same rule as the
         // keyboard.
-        if (speedVelocity)
+        if (ballMovingDown)
         {
-           m =  bottomPaddle.GetComponent<PaddleController>();
+           paddle =  bottomPaddle.GetComponent<PaddleController>();
         }
         else
         {
-            m=topPaddle.GetComponent<PaddleController>();
+            paddle=topPaddle.GetComponent<PaddleController>();
         }
 
         Debug.Log("0000");
-        if (m!=null)
+        if (paddle!=null)
         {
-            m.mobileHandleMovement(touchPos);
+            paddle.mobileHandleMovement(touchPos);
         }
         
     }

@@ -31,10 +31,10 @@ public class PaddleController : MonoBehaviour
     void Update()
     {
         // On desktop only one paddle reacts to keys: the bottom one while the ball moves down
-        // (speedVelocity true), the top one otherwise.
+        // (ballMovingDown true), the top one otherwise.
         if (!PGameManager.Instance.isMobile)
         {
-            if (PGameManager.Instance.speedVelocity)
+            if (PGameManager.Instance.ballMovingDown)
             {
                 if (paddleName.Contains("bottom"))
                 {

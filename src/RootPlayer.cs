@@ -9,7 +9,7 @@ using UnityEngine.UI;
 /// </summary>
 public class RootPlayer : MonoBehaviour
 {
-    public int bo;
+    public int score;
     public TextMeshProUGUI mScoreText;
     public TextMeshProUGUI mTimeText;
     // NaN 表示没有待处理的触摸
@@ -44,7 +44,7 @@ public class RootPlayer : MonoBehaviour
     {
         if (mScoreText != null)
         {
-            mScoreText.text = bo.ToString();
+            mScoreText.text = score.ToString();
         }
     }
 
@@ -60,7 +60,7 @@ public class RootPlayer : MonoBehaviour
         mTimeText.text = FormatTime(mPlaySeconds);
         mScoreText = CreateUi("ScoreText", new Vector2(1, 1), new Vector2(-120, -40), new Vector2(200, 60), typeof(TextMeshProUGUI))
             .GetComponent<TextMeshProUGUI>();
-        mScoreText.text = bo.ToString();
+        mScoreText.text = score.ToString();
     }
 
     public void startCountTimer()

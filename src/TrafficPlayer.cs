@@ -243,12 +243,12 @@ public class TrafficPlayer : RootPlayer
     void updateScore()
     {
         playSuccessAudio(true);
-        // bo is incremented here directly; this override-free version also sets the score text
+        // score is incremented here directly; this override-free version also sets the score text
         // itself.
-        bo++;
+        score++;
         if (mScoreText != null)
         {
-            mScoreText.text = bo.ToString();
+            mScoreText.text = score.ToString();
         }
     }
 }

@@ -282,9 +282,9 @@ public class WordPlayer : RootPlayer
         bottomIndex = randomIndex2;
         // Index order 0, c, d, q follows the key mapping left, right, up, down, while the % 4 base
         // images use 0, c, q, d.
-        string[] strs = new string[] { "0", "c", "d", "q" };
-        string imageName1 = "game/word/word_" + strs[topIndex];
-        string imageName2 = "game/word/word_" + strs[bottomIndex];
+        string[] symbols = new string[] { "0", "c", "d", "q" };
+        string imageName1 = "game/word/word_" + symbols[topIndex];
+        string imageName2 = "game/word/word_" + symbols[bottomIndex];
         itemObj.initData(imageName1, imageName2);
         mResult = value;
         gameStart = true;
@@ -365,8 +365,8 @@ public class WordPlayer : RootPlayer
 
     public override void updateScore()
     {
-        // bo is incremented before base.updateScore so the shown score includes this hit.
-        bo++;
+        // score is incremented before base.updateScore so the shown score includes this hit.
+        score++;
         base.updateScore();
         playSuccessAudio(true);
     }

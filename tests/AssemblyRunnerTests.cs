@@ -34,12 +34,12 @@ public class AssemblyRunnerTests
         Play.Do("wait 0.5");
         Vector3 before = runner.position;
         Play.Do("key Space");
-        Assert.Equal(0, player.bo);
+        Assert.Equal(0, player.score);
 
         Assert.True(Play.Until(() => player.monsterObj.activeSelf, 6));
         Assert.NotEqual(before, runner.position);
         Play.Do("key Space");
-        Assert.Equal(1, player.bo);
+        Assert.Equal(1, player.score);
         Assert.False(player.monsterObj.activeSelf);
     }
 

@@ -16,7 +16,7 @@ public class BallTests
         var ball = Ball();
         ball.transform.position = new Vector3(0, -3f, 0);
         ball.velocity = new Vector2(0, -5f);
-        Assert.True(Play.Until(() => PGameManager.Instance.bo == 1, 1));
+        Assert.True(Play.Until(() => PGameManager.Instance.score == 1, 1));
         Assert.True(ball.velocity.y > 0);
         Assert.Equal("1", PGameManager.Instance.mScoreText.text);
     }

@@ -22,12 +22,12 @@ public class FusionTests
             foreach (var wrong in arrow.Values.Except(right))
             {
                 Play.Do("key " + wrong);
-                Assert.Equal(round - 1, player.bo);
+                Assert.Equal(round - 1, player.score);
                 Assert.Equal("failed", AudioManager.Instance.effectSource.lastOneShot.name);
             }
             var key = right.FirstOrDefault(k => !scored.Contains(k)) ?? right[0];
             Play.Do("key " + key);
-            Assert.Equal(round, player.bo);
+            Assert.Equal(round, player.score);
             Assert.Equal(round.ToString(), player.mScoreText.text);
             scored.Add(key);
         }

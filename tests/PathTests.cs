@@ -67,7 +67,7 @@ public class PathTests
         Assert.Equal(path.Count, line.positionCount);
         Enter(end);
         Play.Do("wait 0.6");
-        Assert.Equal(1, game.bo);
+        Assert.Equal(1, game.score);
         Assert.Equal(0, line.positionCount);
         Assert.Equal(2, grid.Cast<LCell>().Count(c => c.HasMonster));
     }
@@ -84,7 +84,7 @@ public class PathTests
             .Concat(Steps(start.row + dr, end.row).Select(r => grid[r, end.col])).ToList();
         foreach (var cell in path) Enter(cell);
         Play.Do("wait 0.6");
-        Assert.Equal(0, game.bo);
+        Assert.Equal(0, game.score);
         Assert.Equal(0, line.positionCount);
         Assert.All(path, c => Assert.False(c.bkg.activeSelf));
         Assert.Equal("failed", AudioManager.Instance.effectSource.lastOneShot.name);
@@ -104,7 +104,7 @@ public class PathTests
         Enter(next);
         Enter(start);
         Play.Do("wait 0.6");
-        Assert.Equal(0, game.bo);
+        Assert.Equal(0, game.score);
         Assert.Equal(2, line.positionCount);
         Assert.Same(start, Play.Field<LCell>(game, "startMonster"));
     }
