@@ -34,7 +34,7 @@ public class FruitPlayer : RootPlayer
     private bool movingLeft = true;
 
     private int mTimeCount;
-    private bool mDelly;
+    private bool mDelay;
     
     private int mLastChange = -1;
 

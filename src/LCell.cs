@@ -74,7 +74,7 @@ public class LCell : MonoBehaviour, IPointerClickHandler,IPointerEnterHandler
     /// When reset is true, the bug object held by this cell is hidden as well, even after the cell
     /// has lost its monster flag.
     /// </summary>
-    public void setBkgVisable(bool b,bool reset = false)
+    public void setBkgVisible(bool b,bool reset = false)
     {
         bkg.SetActive(b);
         if (b)

@@ -190,7 +190,7 @@ public class LGridGameManager : RootPlayer
             Debug.Log("OnCellClicked2");
             if (!cell.HasMonster) return;
             currentPath.Add(cell);
-            cell.setBkgVisable(true);
+            cell.setBkgVisible(true);
             UpdatePathLine();
             isTouch = true;
         }
@@ -207,7 +207,7 @@ public class LGridGameManager : RootPlayer
     {
         if (isTouch)
         {
-            cell.setBkgVisable(true);
+            cell.setBkgVisible(true);
             // Cells are added in the order the pointer enters them. A pointer that skips a cell
             // leaves a gap, which the validator rejects.
             if (!currentPath.Contains(cell))
@@ -246,7 +246,7 @@ public class LGridGameManager : RootPlayer
                 {
                     foreach (var item in currentPath)
                     {
-                        item.setBkgVisable(false);
+                        item.setBkgVisible(false);
                     }
                     AudioManager.Instance?.playEffect(AudioManager.FAILED_EFFECT);
                     isTouch = false;
@@ -305,7 +305,7 @@ public class LGridGameManager : RootPlayer
         UpdatePathLine();
         foreach (var t in grid)
         {
-            t.setBkgVisable(false,true);
+            t.setBkgVisible(false,true);
             t.ResetVisual();
         }
         PlaceTwoMonsters();

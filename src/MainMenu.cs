@@ -44,40 +44,40 @@ public class MainMenu : RootPlayer
         // written before LoadScene.
         if (name.Equals("DragonRed"))
         {
-            PlayerPrefs.SetInt(Constants.HUMMAN_TYPE, Constants.GAME_RED);
+            PlayerPrefs.SetInt(Constants.HUMAN_TYPE, Constants.GAME_RED);
             SceneManager.LoadScene("DinoScene");
         }else if (name.Equals("DragonBlue"))
         {
-            PlayerPrefs.SetInt(Constants.HUMMAN_TYPE, Constants.GAME_BLUE);
+            PlayerPrefs.SetInt(Constants.HUMAN_TYPE, Constants.GAME_BLUE);
             SceneManager.LoadScene("DinoScene");
         }else if (name.Equals("DragonTwo"))
         {
-            PlayerPrefs.SetInt(Constants.HUMMAN_TYPE, Constants.GAME_TWO);
+            PlayerPrefs.SetInt(Constants.HUMAN_TYPE, Constants.GAME_TWO);
             SceneManager.LoadScene("DinoScene");
         }else if (name.Equals("bee"))
         {
             SceneManager.LoadScene("Bee");
         }else if (name.Equals("HumanRed"))
         {
-            PlayerPrefs.SetInt(Constants.HUMMAN_TYPE, Constants.GAME_RED);
+            PlayerPrefs.SetInt(Constants.HUMAN_TYPE, Constants.GAME_RED);
             SceneManager.LoadScene("HumanRun");
         }else if (name.Equals("HumanBlue"))
         {
-            PlayerPrefs.SetInt(Constants.HUMMAN_TYPE, Constants.GAME_BLUE);
+            PlayerPrefs.SetInt(Constants.HUMAN_TYPE, Constants.GAME_BLUE);
             SceneManager.LoadScene("HumanRun");
         }else if (name.Equals("HumanTwo"))
         {
-            PlayerPrefs.SetInt(Constants.HUMMAN_TYPE, Constants.GAME_TWO);
+            PlayerPrefs.SetInt(Constants.HUMAN_TYPE, Constants.GAME_TWO);
             SceneManager.LoadScene("HumanRun");
         }else 
         if (name.Equals("VisionRed"))
         {
-            PlayerPrefs.SetInt(Constants.HUMMAN_TYPE, Constants.GAME_RED);
+            PlayerPrefs.SetInt(Constants.HUMAN_TYPE, Constants.GAME_RED);
             SceneManager.LoadScene("VisionScene", LoadSceneMode.Single);
         }
         else if (name.Equals("VisionBlue"))
         {
-            PlayerPrefs.SetInt(Constants.HUMMAN_TYPE, Constants.GAME_BLUE);
+            PlayerPrefs.SetInt(Constants.HUMAN_TYPE, Constants.GAME_BLUE);
             SceneManager.LoadScene("VisionScene", LoadSceneMode.Single);
         }
         else if (name.Equals("Assembly"))

@@ -149,7 +149,7 @@ public class MenuPanelItemManager : MonoBehaviour
         Debug.Log("按钮被点击了！" + itemInfo.scene + "\t" + itemInfo.type);
 
         // The type is stored before loading so the next scene can read it from PlayerPrefs.
-        PlayerPrefs.SetInt(Constants.HUMMAN_TYPE, itemInfo.type);
+        PlayerPrefs.SetInt(Constants.HUMAN_TYPE, itemInfo.type);
         UnityEngine.SceneManagement.SceneManager.LoadScene(itemInfo.scene);
     }
 }

@@ -136,7 +136,7 @@ public class PGameManager : RootPlayer
             _currentPBall.gameObject.SetActive(false);
         }
 
-        showFaildDialog();
+        showFailedDialog();
     }
 
     public override void actionFire()

@@ -127,7 +127,7 @@ public class RootPlayer : MonoBehaviour
     /// <summary>
     /// 游戏结束：重新开始会重新加载当前场景
     /// </summary>
-    public void showFaildDialog()
+    public void showFailedDialog()
     {
         Transform dialog = CreateDialog("FailedDialog", "游戏结束");
         CreateButton("restart", "重新开始", dialog, Vector2.one * 0.5f, new Vector2(0, -80),

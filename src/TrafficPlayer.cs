@@ -12,7 +12,7 @@ public class TrafficPlayer : RootPlayer
     private int rows = 8;
     private int columns = 5;
     public GameObject itemPrefab;
-    List<GameObject> gameItemtsList = new List<GameObject>();
+    List<GameObject> gameItemsList = new List<GameObject>();
 
     private bool movingLeft = true;
     private bool movingRight = true;
@@ -178,7 +178,7 @@ public class TrafficPlayer : RootPlayer
                 item.initData(imageName);
                 o.transform.localScale = new Vector3(scale, scale, 1);
                 index++;
-                gameItemtsList.Add(o);
+                gameItemsList.Add(o);
             }
         }
     }
@@ -201,8 +201,8 @@ public class TrafficPlayer : RootPlayer
             resetData();
         }
         // Any cell on either board can be picked, including the previous one.
-        int value = new System.Random().Next(0, gameItemtsList.Count);
-        RongHeItem itemObj = gameItemtsList[value].GetComponent<RongHeItem>();
+        int value = new System.Random().Next(0, gameItemsList.Count);
+        RongHeItem itemObj = gameItemsList[value].GetComponent<RongHeItem>();
         (int randomIndex1, int randomIndex2) = Utils.GenerateTwoDifferentRandomNumbers(4);
         topIndex = randomIndex1;
         bottomIndex = randomIndex2;
@@ -215,7 +215,7 @@ public class TrafficPlayer : RootPlayer
 
     void resetData()
     {
-        RongHeItem itemObj = gameItemtsList[mResult].GetComponent<RongHeItem>();
+        RongHeItem itemObj = gameItemsList[mResult].GetComponent<RongHeItem>();
         // The modulo maps a right-board cell (40-79) back to 0-39, matching the start index its
         // symbol was drawn from.
         int index = mResult % (rows * columns);

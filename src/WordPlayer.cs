@@ -40,7 +40,7 @@ public class WordPlayer : RootPlayer
     private int bottomIndex = -1;
     private Vector3 leftStartPos;
     private int mTimeCount;
-    private bool mDelly;
+    private bool mDelay;
     public GameObject itemPrefab;
 
 

@@ -22,7 +22,7 @@ public class MenuTests
 
         Play.Do("click GameIcon(Clone) 7");
         Assert.Equal("BallScene", Engine.activeScene);
-        Assert.Equal(1, PlayerPrefs.GetInt(Constants.HUMMAN_TYPE));
+        Assert.Equal(1, PlayerPrefs.GetInt(Constants.HUMAN_TYPE));
         Play.Do("wait 0.1");
 
         Play.Do("click back");
@@ -82,7 +82,7 @@ public class MenuTests
         Play.Do("wait 0.1");
         Play.Do("click HumanBlue");
         Assert.Equal("MainMenu", Engine.activeScene);
-        Assert.Equal(Constants.GAME_BLUE, PlayerPrefs.GetInt(Constants.HUMMAN_TYPE));
+        Assert.Equal(Constants.GAME_BLUE, PlayerPrefs.GetInt(Constants.HUMAN_TYPE));
         Assert.Contains(Play.Logs, l => l.StartsWith("Scene 'HumanRun' couldn't be loaded"));
 
         Play.Do("click setting");

@@ -7,7 +7,7 @@ namespace script.utils
     /// </summary>
     public class Constants
     {
-        public static string HUMMAN_TYPE = "HumanType";
+        public static string HUMAN_TYPE = "HumanType";
 		
 		//游戏数据
 		public static int GAME_RED = 0;
