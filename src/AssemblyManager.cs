@@ -128,9 +128,6 @@ public class AssemblyManager : RootPlayer
         {
             leftObject.transform.Translate(Vector3.left * leftMoveSpeed * Time.deltaTime);
 
-            // 计算左边物体距离起点的比例
-            float leftDistanceRatio = Vector3.Distance(leftObject.transform.position, leftStartPos) / leftMoveDistance;
-
             if (Vector3.Distance(leftObject.transform.position, leftStartPos) >= leftMoveDistance)
             {
                 movingLeft = false;
@@ -139,9 +136,6 @@ public class AssemblyManager : RootPlayer
         else
         {
             leftObject.transform.Translate(Vector3.right * leftMoveSpeed * Time.deltaTime);
-
-            // 计算左边物体距离起点的比例
-            float leftDistanceRatio = Vector3.Distance(leftObject.transform.position, leftStartPos) / leftMoveDistance;
 
             // Return stops within 0.1 of the start since a per-frame step need not land on it
             // exactly.
@@ -156,9 +150,6 @@ public class AssemblyManager : RootPlayer
         {
             rightObject.transform.Translate(Vector3.right * rightMoveSpeed * Time.deltaTime);
 
-            // 计算右边物体距离起点的比例
-            float rightDistanceRatio = Vector3.Distance(rightObject.transform.position, rightStartPos) / rightMoveDistance;
-
             if (Vector3.Distance(rightObject.transform.position, rightStartPos) >= rightMoveDistance)
             {
                 movingRight = false;
@@ -167,9 +158,6 @@ public class AssemblyManager : RootPlayer
         else
         {
             rightObject.transform.Translate(Vector3.left * rightMoveSpeed * Time.deltaTime);
-
-            // 计算右边物体距离起点的比例
-            float rightDistanceRatio = Vector3.Distance(rightObject.transform.position, rightStartPos) / rightMoveDistance;
 
             if (Vector3.Distance(rightObject.transform.position, rightStartPos) <= 0.1f)
             {

@@ -134,8 +134,6 @@ public class GameMenuManager : RootPlayer
         // config is missing or empty.
         LoadPanelsFromResources();
         initTopButton(0, false);
-        RectTransform viewport = scrollRect.viewport;
-        float viewportWidth = viewport.rect.width;
         AudioManager.Instance?.PlayMusic(AudioManager.MAIN_BKG);
         if (NetWorkManager.Instance != null)
             NetWorkManager.Instance.OnUpdate += HandleUpdate;

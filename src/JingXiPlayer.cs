@@ -213,15 +213,15 @@ public abstract class JingXiPlayer : RootPlayer
 
         Debug.Log("任务步骤 2 执行");
 
-        yield return new WaitForSeconds(1);
+        yield return new WaitForSeconds(time);
         bkgRender.color = Color.black;
 
         Debug.Log("任务步骤 3 执行");
 
-        yield return new WaitForSeconds(1);
+        yield return new WaitForSeconds(time);
         bkgRender.color = Color.white;
 
-        yield return new WaitForSeconds(1);
+        yield return new WaitForSeconds(time);
     }
 
     System.Collections.IEnumerator LoopShowHide()

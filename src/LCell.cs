@@ -19,8 +19,6 @@ public class LCell : MonoBehaviour, IPointerClickHandler,IPointerEnterHandler
 
     public GameObject bkg;
 
-    private IPointerEnterHandler _pointerEnterHandlerImplementation;
-    
     /// <summary>
     /// Must run before any pointer event arrives, because the handlers call game and ResetVisual
     /// relies on sr.
