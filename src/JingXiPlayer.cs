@@ -377,7 +377,6 @@ public class DrawLineBetweenPoints : JingXiPlayer
             Vector3 vp = new Vector3(vx, vpTop, cam.nearClipPlane);
             top[i] = cam.ViewportToWorldPoint(vp);
         }
-        //方案二
         var list = new List<Vector2>();
 
         // The zigzag alternates bottom[i] and top[i] and ends on bottom[9]. This is the path the

@@ -21,7 +21,7 @@ public static class LPathValidator
             int dr = path[i].row - path[i - 1].row;
             int dc = path[i].col - path[i - 1].col;
 
-            // ❶ 必须严格单步且不斜：|dr| + |dc| == 1
+            // 必须严格单步且不斜：|dr| + |dc| == 1
             if (Mathf.Abs(dr) + Mathf.Abs(dc) != 1)
                 return false;
 

@@ -42,14 +42,14 @@ public class MenuPanelItemManager : MonoBehaviour
         // 60 + 40 = 20.
         int rows = Mathf.CeilToInt((float)totalItems / columns);
 
-        // ✅ 正确计算总高度
+        // 计算总高度
         float totalRequiredHeight =
             sidePadding + // 顶部 padding
             rows * itemWidth + // 行的总高度
             (rows - 1) * spacing + // 行之间的间距
             sidePadding; // 底部 padding
 
-        // ✅ 设置 Content 高度
+        // 设置 Content 高度
         content.sizeDelta = new Vector2(content.sizeDelta.x, totalRequiredHeight);
 
 

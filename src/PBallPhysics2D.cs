@@ -69,7 +69,7 @@ public class PBallPhysics2D : MonoBehaviour
 
     void OnCollisionEnter2D(Collision2D collision)
     {
-        // 使用碰撞前的速度计算反射（关键改进）
+        // 使用碰撞前的速度计算反射
         float currentSpeed = lastFrameVelocity.magnitude;
 
         // 直接应用反射公式（保持速度方向）
