@@ -134,9 +134,9 @@ public class UpdateData
 {
     public string code;
 
-    public UpdateData(string key)
+    public UpdateData(string code)
     {
-        this.code = key;
+        this.code = code;
     }
 }
 
